@@ -68,8 +68,10 @@ namespace UnityEngine
                     now.Add((a, b));
                     if (!touching.Contains((a, b)))
                     {
-                        a.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => send(m, "OnCollisionEnter2D", new Collision2D { collider = b }));
-                        b.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => send(m, "OnCollisionEnter2D", new Collision2D { collider = a }));
+                        foreach ((Collider2D self, Collider2D other) in new[] { (a, b), (b, a) })
+                        {
+                            self.gameObject.components.OfType<MonoBehaviour>().ToList().ForEach(m => send(m, "OnCollisionEnter2D", new Collision2D { collider = other }));
+                        }
                     }
                 }
             }
