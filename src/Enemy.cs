@@ -28,7 +28,7 @@ public class Enemy : MonoBehaviour
     {
         // Holds the indices 0 to 3, one per colour, shuffled so each child gets a different
         // colour.
-        int[] randomNumberList = new int[4];
+        int[] randomNumberList = new int[MAX_COLORS];
 
         for (int i = 0; i < randomNumberList.Length; i++)
         {
