@@ -235,8 +235,8 @@ public class Ball : MonoBehaviour
     {
         for (int i = 0; i < parent.childCount; i++)
         {
-            Transform go = parent.GetChild(i);
-            go.transform.position = new Vector3(go.transform.position.x, go.transform.position.y, pos);
+            Transform child = parent.GetChild(i);
+            child.position = new Vector3(child.position.x, child.position.y, pos);
 
         }
     }
@@ -249,8 +249,8 @@ public class Ball : MonoBehaviour
     {
         for (int i = 0; i < parent.childCount; i++)
         {
-            Transform go = parent.GetChild(i);
-            Physics2D.IgnoreCollision(go.GetComponent<Collider2D>(), target.GetComponent<Collider2D>(),false);
+            Transform child = parent.GetChild(i);
+            Physics2D.IgnoreCollision(child.GetComponent<Collider2D>(), target.GetComponent<Collider2D>(),false);
         }
     }
 }

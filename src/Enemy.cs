@@ -40,8 +40,8 @@ public class Enemy : MonoBehaviour
         // Expects no more than four children; a fifth would read past the end of the index array.
         for (int i = 0; i < transform.childCount; i++)
         {
-            Transform go = transform.GetChild(i);
-            assignColor(go, randomNumberList[i]);
+            Transform child = transform.GetChild(i);
+            assignColor(child, randomNumberList[i]);
         }
     }
 
